@@ -130,6 +130,8 @@ public class PlayerController : NetworkBehaviour, IHealth
     {
         health = new NetworkVariable<float>(maxHealth);
         curStamina = maxStamina;
+        foreach (WeaponScriptableObject.WeaponType type in System.Enum.GetValues(typeof(WeaponScriptableObject.WeaponType)))
+            ammo[type] = 0;
 
         pwc = GetComponent<PlayerWeaponController>();
     }
@@ -434,7 +436,7 @@ public class PlayerController : NetworkBehaviour, IHealth
     {
         //move input is the raw vector2 user input
         moveInputRaw = value.Get<Vector2>();
-        SetMoveAnimValuesServerRPC(moveInput);
+        SetMoveAnimValuesServerRPC(moveInputRaw);
     }
     [ServerRpc]
     private void SetMoveAnimValuesServerRPC(Vector2 animInput)

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class GameSettings
+{
+    public float lookSensitivity = 1;
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class PlayerMatchInfo
+{
+    public int gold;
+    public int score;
+}

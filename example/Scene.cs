@@ -1,10 +1,12 @@
+using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Animations.Rigging;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Unity.Netcode;
 
-//what the scene and the player prefab would hold, built by hand; the art is blank
+//what the scene and the player prefab hold; the art is blank
 public static class Scene
 {
     public static GameManager gameManager;
@@ -13,10 +15,11 @@ public static class Scene
 
     public static void Build()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Engine.Reset();
         new GameObject("NetworkManager").AddComponent<NetworkManager>();
         Object("Ground", null, new Vector3(0, -0.5f, 0)).AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
-        GameObject manager = Object("GameManager", null, Vector3.zero);
+        GameObject manager = Object("GameManager");
         gameManager = manager.AddComponent<GameManager>();
         manager.AddComponent<NetworkObject>();
         gameManager.settingsManager = manager.AddComponent<SettingsManager>();
@@ -24,7 +27,7 @@ public static class Scene
         gameManager.uiManager.deathOverlay = manager.AddComponent<Image>();
         gameManager.respawnPoints = new[] { Object("Respawn", null, new Vector3(20, 0, 0)).transform, Object("Respawn", null, new Vector3(-20, 0, 20)).transform };
         foreach (string id in new[] { "cancel", "dash_whoosh", "heal", "kill_player", "p1" })
-            gameManager.sounds.Add(Object(id, manager.transform, Vector3.zero).AddComponent<AudioSource>());
+            gameManager.sounds.Add(Object(id, manager.transform).AddComponent<AudioSource>());
         gameManager.effects.Add(Prefab("gold"));
         gameManager.effects[0].AddComponent<ParticleSystem>();
 
@@ -34,8 +37,8 @@ public static class Scene
         launcher.projectilePrefab.AddComponent<Projectile>();
         launcher.projectilePrefab.AddComponent<NetworkObject>();
         knife = Weapon(new WeaponScriptableObject { name = "knife", isMelee = true, range = 2 });
-        GameObject pickup = Object("Pickup", null, new Vector3(0, 1.8f, 2));
-        pickup.AddComponent<BoxCollider>();
+        GameObject pickup = Object("Pickup", null, new Vector3(0, 0.5f, 1.5f));
+        pickup.AddComponent<BoxCollider>().size = new Vector3(1, 0.5f, 1);
         pickup.AddComponent<ItemPickup>().item = knife;
 
         NetworkManager.Singleton.StartHost();
@@ -46,20 +49,14 @@ public static class Scene
             info.gold = 10;
         Engine.Run(1 / 60f);
     }
-    static GameObject Object(string name, Transform parent, Vector3 localPosition)
+    static GameObject Object(string name, Transform parent = null, Vector3 localPosition = default)
     {
         GameObject o = new GameObject(name);
         o.transform.parent = parent;
         o.transform.localPosition = localPosition;
         return o;
     }
-    //an object kept out of the scene, to be instantiated
-    static GameObject Prefab(string name)
-    {
-        GameObject prefab = new GameObject(name);
-        prefab.SetActive(false);
-        return prefab;
-    }
+    static GameObject Prefab(string name) => new GameObject(name) { activeSelf = false };
     static WeaponScriptableObject Weapon(WeaponScriptableObject weapon)
     {
         weapon.gunPrefab = Prefab(weapon.name + " model");
@@ -68,29 +65,28 @@ public static class Scene
     }
     static PlayerController Player(ulong id, Vector3 position)
     {
-        GameObject player = Object("Player " + id, null, position);
-        player.SetActive(false);
+        GameObject player = Prefab("Player " + id);
+        player.transform.position = position;
         player.AddComponent<CharacterController>();
         player.AddComponent<PlayerInput>().enabled = false;
         PlayerWeaponController pwc = player.AddComponent<PlayerWeaponController>();
         PlayerController pc = player.AddComponent<PlayerController>();
         player.AddComponent<NetworkObject>();
-        pc.cameraHolder = Object("CameraHolder", player.transform, Vector3.up * 1.8f).transform;
-        GameObject camera = Object("Camera", pc.cameraHolder, Vector3.zero);
+        GameObject camera = Object("Camera", player.transform, Vector3.up * 1.8f);
+        pc.cameraHolder = camera.transform;
+        pwc.gunHolder = Object("GunHolder", camera.transform).transform;
         camera.AddComponent<Camera>().fieldOfView = 110;
         camera.AddComponent<AudioListener>();
-        pwc.gunHolder = camera.transform;
-        GameObject model = Object("Model", player.transform, Vector3.zero);
+        GameObject model = Object("Model", player.transform, Vector3.up);
         pc.thirdPersonParent = model.transform;
         model.AddComponent<Animator>();
         pc.rc = model.AddComponent<RagdollController>();
         pc.leftHandIK = model.AddComponent<ChainIKConstraint>();
-        GameObject body = Object("Body", model.transform, Vector3.up);
-        body.AddComponent<SkinnedMeshRenderer>();
-        body.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
-        body.AddComponent<Rigidbody>().isKinematic = true;
+        model.AddComponent<SkinnedMeshRenderer>();
+        model.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
+        model.AddComponent<Rigidbody>().isKinematic = true;
         pc.armMesh = new Mesh();
-        GameObject slide = Object("slide", player.transform, Vector3.zero);
+        GameObject slide = Object("slide", player.transform);
         pc.SlideParent = slide.transform;
         pc.slideEffect = slide.AddComponent<ParticleSystem>();
         pc.slideSoundEffect = slide.AddComponent<AudioSource>();
@@ -109,11 +105,23 @@ public static class Scene
         player.GetComponent<NetworkObject>().SpawnAsPlayerObject(id);
         return pc;
     }
-    //what the player sees
+    //a typed line, then what the player sees
+    public static string Play(string line)
+    {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        float[] numbers = Array.ConvertAll(words[1..], float.Parse);
+        if (words[0] == "wait")
+            Engine.Run(numbers[0]);
+        else if (words[0] == "hit")
+            local.TakeDamage(numbers[0], 1, true);
+        else
+            local.GetComponent<PlayerInput>().Send(words[0], numbers.Length == 2 ? new Vector2(numbers[0], numbers[1]) : numbers.Length == 1 ? numbers[0] : 1f);
+        return State();
+    }
     public static string State()
     {
         PlayerController p = local;
         var infos = gameManager.playerMatchInfos;
-        return $"pos {p.transform.position} {p.curMovementState.Value} stamina {p.curStamina:F1} health {p.health.Value} fov {p.cam.fieldOfView:F0} weapon {p.pwc.curGun.name} {p.pwc.gunState} mag {p.pwc.curGun.curMagazineCount} spread {p.pwc.spread:F1} ammo {string.Join("/", p.ammo.Values)} overlay {gameManager.uiManager.deathOverlay.color} gold {infos[0].gold}/{infos[1].gold} score {infos[0].score}/{infos[1].score} remote ragdoll {!remote.rc.GetComponent<Animator>().enabled}";
+        return $"pos {p.transform.position} view {p.cameraHolder.forward} {p.curMovementState.Value} stamina {p.curStamina:F1} health {p.health.Value} fov {p.cam.fieldOfView:F0} weapon {p.pwc.curGun.name} {p.pwc.gunState} mag {p.pwc.curGun.curMagazineCount} spread {p.pwc.spread:F1} ammo {string.Join("/", p.ammo.Values)} overlay {gameManager.uiManager.deathOverlay.color} gold {infos[0].gold}/{infos[1].gold} score {infos[0].score}/{infos[1].score} remote health {remote.health.Value} ragdoll {!remote.rc.GetComponent<Animator>().enabled}";
     }
 }

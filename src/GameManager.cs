@@ -6,15 +6,12 @@ public class GameManager : NetworkBehaviour
 {
     public static GameManager instance;
 
-    //references
     public SettingsManager settingsManager;
     public UIManager uiManager;
     public Transform[] respawnPoints;
 
-    //every weapon, as curGlobalWeaponIndex counts them
     public List<WeaponScriptableObject> globalWeapons = new List<WeaponScriptableObject>();
 
-    //sounds and effects are found by their object's name
     public List<AudioSource> sounds = new List<AudioSource>();
     public List<GameObject> effects = new List<GameObject>();
 
@@ -29,7 +26,6 @@ public class GameManager : NetworkBehaviour
     }
     void Start()
     {
-        //weapons start with a full magazine
         foreach (WeaponScriptableObject weapon in globalWeapons)
             weapon.curMagazineCount = weapon.magazineCount;
     }
@@ -45,7 +41,6 @@ public class GameManager : NetworkBehaviour
             PlaySoundServerRPC(id, position, pitchVariation);
             return;
         }
-
         AudioSource sound = sounds.Find(s => s.name == id);
         sound.transform.position = position;
         sound.pitch = 1 + Random.Range(-pitchVariation, pitchVariation);
@@ -64,19 +59,15 @@ public class GameManager : NetworkBehaviour
     [ClientRpc]
     public void SpawnSoundTargetedClientRPC(string id, Vector3 position, ulong targetClientId, float pitchVariation)
     {
-        //only the target client hears it
         if (NetworkManager.Singleton.LocalClientId == targetClientId)
             PlaySound(id, position, false, pitchVariation);
     }
     public void SpawnEffect(string id, Vector3 position, bool forEveryone)
     {
         if (forEveryone)
-        {
             SpawnEffectClientRPC(id, position);
-            return;
-        }
-
-        Instantiate(effects.Find(e => e.name == id), position, Quaternion.identity).GetComponent<ParticleSystem>().Play();
+        else
+            Instantiate(effects.Find(e => e.name == id), position, Quaternion.identity).GetComponent<ParticleSystem>().Play();
     }
     [ClientRpc]
     void SpawnEffectClientRPC(string id, Vector3 position)
@@ -97,7 +88,6 @@ public class GameManager : NetworkBehaviour
     }
     public void RespawnPlayer()
     {
-        //the local player gets its full health back, and respawns when it sees it
         PlayerController player = players[(int)NetworkManager.Singleton.LocalClientId];
         player.RestoreHealthServerRPC(player.maxHealth - player.health.Value);
     }

@@ -1,4 +1,3 @@
-[System.Serializable]
 public class GameSettings
 {
     public float lookSensitivity = 1;

@@ -7,17 +7,13 @@ public class ItemPickup : MonoBehaviour, IInteractable
 
     public void OnInteract()
     {
-        //the local player is the one interacting
         PlayerController player = GameManager.instance.players[(int)NetworkManager.Singleton.LocalClientId];
 
         if (item is WeaponScriptableObject weapon)
         {
-            //an empty slot takes it, else it replaces the held weapon
-            int slot = player.weapons.IndexOf(null);
-            if (slot < 0)
-                slot = player.pwc.curWeaponIndex;
-            player.weapons[slot] = weapon;
-            player.pwc.ChangeWeapon(slot);
+            //it replaces the held weapon
+            player.weapons[player.pwc.curWeaponIndex] = weapon;
+            player.pwc.ChangeWeapon(player.pwc.curWeaponIndex);
         }
         else if (item is UtilityItemSO utilityItem)
             player.utilityItems.Add(utilityItem);

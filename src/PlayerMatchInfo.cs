@@ -1,4 +1,3 @@
-[System.Serializable]
 public class PlayerMatchInfo
 {
     public int gold;

@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Unity.Netcode;
@@ -16,9 +15,8 @@ public class PlayerWeaponController : NetworkBehaviour
     public int curWeaponIndex;
     public float spread;
     private bool fireInput, firedThisPress;
-    private float windupTimer;
+    private float windupTimer, kickTimer;
 
-    //references
     public Transform gunHolder;
     private GameObject gunModel;
     private PlayerController pc;
@@ -29,7 +27,6 @@ public class PlayerWeaponController : NetworkBehaviour
     }
     void Start()
     {
-        //the local player starts with slot 1, and every client shows the held weapon
         if (IsLocalPlayer)
             ChangeWeapon(0);
         GlobalWeaponIndexChanged(0, pc.curGlobalWeaponIndex.Value);
@@ -42,10 +39,16 @@ public class PlayerWeaponController : NetworkBehaviour
         curGun.shotTimer -= Time.deltaTime;
         windupTimer = fireInput ? windupTimer + Time.deltaTime : 0;
 
-        //spread decays to its base as the slide velocity does
+        //spread decays as the slide does
         spread = Mathf.Lerp(spread, curGun.baseSpread, curGun.spreadDecay * Time.deltaTime);
         spread = Mathf.MoveTowards(spread, curGun.baseSpread, curGun.spreadLinearFalloff * Time.deltaTime);
         spread = Mathf.MoveTowards(spread, curGun.baseSpread, curGun.spreadExponentialFalloff * Time.deltaTime / spread);
+
+        //the gun model goes back and tilts, then returns
+        kickTimer += Time.deltaTime;
+        float kick = Mathf.Clamp(Mathf.Min(kickTimer / curGun.recoilBackwardsTime, 1 - (kickTimer - curGun.recoilBackwardsTime) / curGun.recoilForwardsTime), 0, 1);
+        gunModel.transform.localPosition = new Vector3(0, 0, -curGun.recoilBackOffset * kick);
+        gunModel.transform.localRotation = Quaternion.Euler(-curGun.recoilBackTilt * kick, 0, 0);
 
         if (fireInput && !pc.isDead && !pc.isFrozen && windupTimer >= curGun.windup && curGun.shotTimer <= 0 && (curGun.isAutomatic || !firedThisPress))
             Shoot();
@@ -64,8 +67,7 @@ public class PlayerWeaponController : NetworkBehaviour
     }
     void OnReload()
     {
-        //the magazine takes what it lacks from the ammo of its type
-        int taken = Mathf.Min((int)(curGun.magazineCount - curGun.curMagazineCount), pc.ammo[curGun.weaponType]);
+        int taken = (int)Mathf.Min(curGun.magazineCount - curGun.curMagazineCount, pc.ammo[curGun.weaponType]);
         curGun.curMagazineCount += taken;
         pc.ammo[curGun.weaponType] -= taken;
     }
@@ -95,43 +97,13 @@ public class PlayerWeaponController : NetworkBehaviour
                 hit.transform.root.GetComponent<IHealth>()?.TakeDamage(curGun.damage, OwnerClientId, true);
         }
 
-        //recoil
         spread = Mathf.Min(spread + curGun.spreadGain, curGun.maxSpread);
         pc.cameraForces.Add(new PlayerController.CameraForce(new Vector2(Random.Range(-curGun.recoilSway, curGun.recoilSway) * curGun.recoil, curGun.recoil), curGun.recoilDecay, 1));
-        StartCoroutine(RecoilKick());
+        kickTimer = 0;
     }
-    IEnumerator RecoilKick()
-    {
-        //the gun model goes back and tilts, then returns
-        for (float t = 0; t < 1; t += Time.deltaTime / curGun.recoilBackwardsTime)
-        {
-            Kick(t);
-            yield return null;
-        }
-        for (float t = 1; t > 0; t -= Time.deltaTime / curGun.recoilForwardsTime)
-        {
-            Kick(t);
-            yield return null;
-        }
-        Kick(0);
-    }
-    void Kick(float t)
-    {
-        gunModel.transform.localPosition = new Vector3(0, 0, -curGun.recoilBackOffset * t);
-        gunModel.transform.localRotation = Quaternion.Euler(-curGun.recoilBackTilt * t, 0, 0);
-    }
-    void OnWeaponSwap1()
-    {
-        SelectSlot(0);
-    }
-    void OnWeaponSwap2()
-    {
-        SelectSlot(1);
-    }
-    void OnWeaponSwap3()
-    {
-        SelectSlot(2);
-    }
+    void OnWeaponSwap1() => SelectSlot(0);
+    void OnWeaponSwap2() => SelectSlot(1);
+    void OnWeaponSwap3() => SelectSlot(2);
     void SelectSlot(int index)
     {
         if (index < pc.ActiveWeaponCount())
@@ -155,7 +127,6 @@ public class PlayerWeaponController : NetworkBehaviour
     }
     public void SpawnProjectile(Vector3 pos, Vector3 dir, int weaponIndex, ulong originID)
     {
-        //runs on the server
         WeaponScriptableObject weapon = GameManager.instance.globalWeapons[weaponIndex];
         Projectile projectile = Instantiate(weapon.projectilePrefab, pos, Quaternion.LookRotation(dir, Vector3.up)).GetComponent<Projectile>();
         projectile.velocity = dir.normalized * weapon.projectileSpeed;

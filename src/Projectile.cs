@@ -9,7 +9,6 @@ public class Projectile : NetworkBehaviour
 
     void Update()
     {
-        //the server moves it and deals its damage to the first thing in its path
         if (!IsServer)
             return;
 

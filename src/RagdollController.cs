@@ -2,17 +2,10 @@ using UnityEngine;
 
 public class RagdollController : MonoBehaviour
 {
-    public void ActivateRagdoll()
-    {
-        SetRagdoll(true);
-    }
-    public void DeactivateRagdoll()
-    {
-        SetRagdoll(false);
-    }
+    public void ActivateRagdoll() => SetRagdoll(true);
+    public void DeactivateRagdoll() => SetRagdoll(false);
     void SetRagdoll(bool isRagdoll)
     {
-        //the animator lets go and the bones' rigidbodies fall loose
         GetComponent<Animator>().enabled = !isRagdoll;
         foreach (Rigidbody body in GetComponentsInChildren<Rigidbody>())
             body.isKinematic = !isRagdoll;

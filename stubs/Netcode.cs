@@ -1,4 +1,4 @@
-//stand-in for Unity Netcode for GameObjects: one process is the host (server and client 0); the other clients' players live in it too, and RPCs run as plain calls
+//stand-in for Unity Netcode for GameObjects: one process hosts every player; RPCs are plain calls
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +30,7 @@ public class NetworkVariable<T>
     public OnValueChangedDelegate OnValueChanged;
     T value;
 
-    public NetworkVariable(T value = default, NetworkVariableReadPermission readPerm = NetworkVariableReadPermission.Everyone, NetworkVariableWritePermission writePerm = NetworkVariableWritePermission.Server) => this.value = value;
+    public NetworkVariable(T value = default, NetworkVariableReadPermission read = 0, NetworkVariableWritePermission write = 0) => this.value = value;
     public T Value
     {
         get => value;
@@ -76,7 +76,6 @@ public class NetworkObject : MonoBehaviour
         foreach (NetworkBehaviour behaviour in gameObject.components.OfType<NetworkBehaviour>())
             behaviour.OnNetworkSpawn();
     }
-    //a client connects: its player object is spawned, owned by it, and the server is told
     public void SpawnAsPlayerObject(ulong clientId)
     {
         OwnerClientId = clientId;

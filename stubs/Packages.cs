@@ -13,7 +13,7 @@ namespace UnityEngine.InputSystem
 
     public class PlayerInput : MonoBehaviour
     {
-        //what a device does: while enabled, the action's value goes to On<action>, as "Send Messages" does
+        //what a device does, as "Send Messages"
         public void Send(string action, object value)
         {
             if (enabled)

@@ -1,4 +1,4 @@
-//stand-in for Unity's UI and scene management: the overlay image the UI colours
+//stand-in for Unity's UI and scene management
 namespace UnityEngine.UI
 {
     public class Image : Behaviour

@@ -1,4 +1,4 @@
-//stand-in for the Unity engine: maths, objects and components, a frame loop, raycasts against box colliders
+//stand-in for the Unity engine
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ public struct Vector3
 {
     public float x, y, z;
     public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
-    public static Vector3 zero => new Vector3(0, 0, 0);
+    public static Vector3 zero => default;
     public static Vector3 up => new Vector3(0, 1, 0);
     public static Vector3 down => new Vector3(0, -1, 0);
     public static Vector3 forward => new Vector3(0, 0, 1);
@@ -51,7 +51,6 @@ public struct Quaternion
         float half = degrees * MathF.PI / 360, sin = MathF.Sin(half);
         return new Quaternion(axis.x * sin, axis.y * sin, axis.z * sin, MathF.Cos(half));
     }
-    //turns around z, then x, then y
     public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
     public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
     public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
@@ -65,7 +64,7 @@ public struct Quaternion
         Vector3 u = new Vector3(q.x, q.y, q.z), t = Vector3.Cross(u, v) * 2;
         return v + t * q.w + Vector3.Cross(u, t);
     }
-    //faces forward; the stand-in's ground is flat, so up stays the world's up
+    //keeps the world's up
     public static Quaternion LookRotation(Vector3 forward, Vector3 up) => Euler(-MathF.Asin(forward.normalized.y) * 180 / MathF.PI, MathF.Atan2(forward.x, forward.z) * 180 / MathF.PI, 0);
 }
 
@@ -80,7 +79,6 @@ public static class Mathf
 {
     public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
     public static float Min(float a, float b) => a < b ? a : b;
-    public static int Min(int a, int b) => a < b ? a : b;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0, 1);
     public static float MoveTowards(float current, float target, float maxDelta) => MathF.Abs(target - current) <= maxDelta ? target : current + MathF.Sign(target - current) * maxDelta;
 }
@@ -117,7 +115,6 @@ public class CreateAssetMenuAttribute : Attribute
 
 public class Object
 {
-    //an active copy of a prefab, which is a single object
     public static GameObject Instantiate(GameObject original, Transform parent)
     {
         GameObject copy = new GameObject(original.name) { activeSelf = false };
@@ -145,7 +142,6 @@ public class Object
 
 public class GameObject : Object
 {
-    //every object in the scene
     public static List<GameObject> all = new List<GameObject>();
     public string name;
     public bool activeSelf = true;
@@ -158,7 +154,6 @@ public class GameObject : Object
         transform = AddComponent<Transform>();
         all.Add(this);
     }
-    public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
     public T AddComponent<T>() where T : Component, new()
     {
         T component = new T { gameObject = this };
@@ -213,7 +208,6 @@ public class Transform : Component
         get => parentTransform;
         set
         {
-            //keeps its place in the world
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             parentTransform?.children.Remove(this);
@@ -246,10 +240,12 @@ public class Behaviour : Component
 public class MonoBehaviour : Behaviour
 {
     internal void Call(string methodName) => GetType().GetMethod(methodName, Engine.anyMethod, Type.EmptyTypes)?.Invoke(this, null);
+    internal bool awoken, started;
     internal void Awaken()
     {
-        if (Engine.awoken.Add(this))
+        if (!awoken)
             Call("Awake");
+        awoken = true;
     }
     public void Invoke(string methodName, float time) => StartCoroutine(Delayed(methodName, time));
     IEnumerator Delayed(string methodName, float time)
@@ -260,9 +256,8 @@ public class MonoBehaviour : Behaviour
     public void StartCoroutine(string methodName) => StartCoroutine((IEnumerator)GetType().GetMethod(methodName, Engine.anyMethod).Invoke(this, null));
     public void StartCoroutine(IEnumerator steps)
     {
-        Routine routine = new Routine { owner = this, steps = steps };
-        if (routine.Step())
-            Engine.routines.Add(routine);
+        if (steps.MoveNext())
+            Engine.routines.Add((this, steps));
     }
 }
 
@@ -272,36 +267,17 @@ public class WaitForSeconds
     public WaitForSeconds(float seconds) => this.seconds = seconds;
 }
 
-//a coroutine waiting for its next step
-class Routine
-{
-    public MonoBehaviour owner;
-    public IEnumerator steps;
-    public float wait;
-
-    //runs it on, and tells whether it goes on
-    public bool Step()
-    {
-        if (!steps.MoveNext())
-            return false;
-        wait = steps.Current is WaitForSeconds w ? w.seconds : 0;
-        return true;
-    }
-}
-
-//the engine's frame loop: Start before the first Update, then Update, Invoke and coroutines
+//the frame loop
 public static class Engine
 {
     internal const BindingFlags anyMethod = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    internal static HashSet<MonoBehaviour> awoken = new HashSet<MonoBehaviour>(), started = new HashSet<MonoBehaviour>();
-    internal static List<Routine> routines = new List<Routine>();
+    internal static List<(MonoBehaviour owner, IEnumerator steps)> routines = new List<(MonoBehaviour, IEnumerator)>();
 
     public static void Reset()
     {
         GameObject.all.Clear();
         routines.Clear();
     }
-    //runs frames of 1/60 s
     public static void Run(float seconds)
     {
         for (int i = 0; i < MathF.Round(seconds * 60); i++)
@@ -310,23 +286,24 @@ public static class Engine
     static void Frame(float deltaTime)
     {
         Time.deltaTime = deltaTime;
-        MonoBehaviour[] behaviours = GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToArray();
-        foreach (MonoBehaviour behaviour in behaviours.Where(b => started.Add(b)))
+        MonoBehaviour[] behaviours = GameObject.all.Where(g => g.activeSelf).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToArray();
+        foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))
+        {
+            behaviour.started = true;
             behaviour.Call("Start");
+        }
         foreach (MonoBehaviour behaviour in behaviours)
             behaviour.Call("Update");
-        foreach (Routine routine in routines.ToArray())
-        {
-            routine.wait -= deltaTime;
-            if (routine.wait <= 0 && !(GameObject.all.Contains(routine.owner.gameObject) && routine.Step()))
+        //coroutines go on once a WaitForSeconds runs out
+        foreach (var routine in routines.ToArray())
+            if (!(routine.steps.Current is WaitForSeconds w && (w.seconds -= deltaTime) > 0) && !(GameObject.all.Contains(routine.owner.gameObject) && routine.steps.MoveNext()))
                 routines.Remove(routine);
-        }
     }
 }
 
 public class Camera : Behaviour
 {
-    public float fieldOfView = 60;
+    public float fieldOfView;
 }
 
 public class AudioListener : Behaviour { }
@@ -390,7 +367,7 @@ public class CharacterController : Collider
     public Vector3 velocity;
     public bool isGrounded;
 
-    //moves the body, standing on the ground at y = 0
+    //the ground is at y = 0
     public void Move(Vector3 motion)
     {
         Vector3 start = transform.position, end = start + motion;
@@ -410,32 +387,29 @@ public struct RaycastHit
 
 public static class Physics
 {
-    //the nearest enabled box collider on the ray; a ray that starts inside a box does not hit it
+    //boxes stand square to the world
     public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)
     {
         hit = default;
-        float best = maxDistance;
         direction = direction.normalized;
-        foreach (BoxCollider box in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider>()).Where(b => b.enabled))
+        foreach (BoxCollider box in GameObject.all.Where(g => g.activeSelf).SelectMany(g => g.components.OfType<BoxCollider>()).Where(b => b.enabled))
         {
-            Quaternion rotation = box.transform.rotation, inverse = Quaternion.Inverse(rotation);
-            Vector3 o = inverse * (origin - box.transform.position), d = inverse * direction, normal = Vector3.zero;
-            float near = float.NegativeInfinity, far = float.PositiveInfinity;
+            Vector3 o = origin - box.transform.position, normal = Vector3.zero;
+            float near = float.NegativeInfinity, far = maxDistance;
             for (int i = 0; i < 3; i++)
             {
-                float half = box.size[i] / 2, t1 = (-half - o[i]) / d[i], t2 = (half - o[i]) / d[i];
+                float t1 = (-box.size[i] / 2 - o[i]) / direction[i], t2 = (box.size[i] / 2 - o[i]) / direction[i];
                 if (MathF.Min(t1, t2) > near)
                 {
                     near = MathF.Min(t1, t2);
-                    float side = -MathF.Sign(d[i]);
-                    normal = new Vector3(i == 0 ? side : 0, i == 1 ? side : 0, i == 2 ? side : 0);
+                    normal = new Vector3(i == 0 ? 1 : 0, i == 1 ? 1 : 0, i == 2 ? 1 : 0) * -MathF.Sign(direction[i]);
                 }
                 far = MathF.Min(far, MathF.Max(t1, t2));
             }
-            if (near >= 0 && near <= far && near <= best)
+            if (near >= 0 && near <= far)
             {
-                best = near;
-                hit = new RaycastHit { normal = rotation * normal, transform = box.transform };
+                maxDistance = near;
+                hit = new RaycastHit { normal = normal, transform = box.transform };
             }
         }
         return hit.transform != null;

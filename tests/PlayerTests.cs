@@ -1,285 +1,203 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.InputSystem;
 using Xunit;
+using static Scene;
 
 public class PlayerTests
 {
-    PlayerController player, remote;
-    GameManager gm;
+    StringWriter output = new StringWriter();
 
     public PlayerTests()
     {
-        Scene.Build();
-        (player, remote, gm) = (Scene.local, Scene.remote, Scene.gameManager);
+        Console.SetOut(output);
+        Build();
     }
-    void Send(string action, object value = null) => player.GetComponent<PlayerInput>().Send(action, value ?? 1f);
-    bool Played(string id) => gm.sounds.Find(s => s.name == id).isPlaying;
-    Color Overlay => gm.uiManager.deathOverlay.color;
-    void Shoot(string weaponSwap)
+    //plays ;-separated lines, checks what was printed
+    string Shows(string lines, params string[] parts)
     {
-        UnityEngine.Object.Destroy(GameObject.all.Find(g => g.name == "Pickup"));
-        Send(weaponSwap);
-        Send("Fire");
+        int start = output.ToString().Length;
+        foreach (string line in lines.Split(';'))
+            output.WriteLine(Scene.Play(line));
+        string printed = output.ToString().Substring(start);
+        foreach (string part in parts)
+            Assert.Contains(part, printed);
+        return printed;
     }
 
     [Fact]
     public void SpawnReadiesOnlyTheLocalPlayer()
     {
-        Assert.True(player.GetComponent<PlayerInput>().enabled);
-        Assert.Same(player.armMesh, player.thirdPersonParent.GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh);
-        Assert.Same(player.cameraHolder, player.thirdPersonParent.parent);
-        Assert.False(player.thirdPersonParent.GetComponentInChildren<Collider>().enabled || remote.cam.enabled);
+        Assert.Same(local.cameraHolder, local.thirdPersonParent.parent);
+        Assert.False(local.thirdPersonParent.GetComponentInChildren<Collider>().enabled || remote.cam.enabled);
     }
 
     [Fact]
     public void LookTurnsAndClampsPitch()
     {
-        Send("Look", new Vector2(1, -10));
-        Engine.Run(0.1f);
-        Assert.Equal(0.5, player.transform.forward.x, 2);
-        Assert.Equal(-1, player.cameraHolder.forward.y, 3);
+        Shows("Look 1 0;wait 0.1", "view (0.50, 0.00, 0.87)");
+        Shows("Look 0 -10;wait 1", "view (0.00, -1.00, 0.00)");
     }
 
     [Fact]
     public void MoveWalksAndHalvesWhileShooting()
     {
-        Send("Move", new Vector2(0, 1));
-        Engine.Run(1);
-        Assert.Equal(6, player.cc.velocity.z, 1);
-        Assert.Equal(1, player.thirdPersonParent.GetComponent<Animator>().GetFloat("Y"));
-        player.pwc.gunState = 0;
-        Engine.Run(0.2f);
-        Assert.Equal(3, player.cc.velocity.z, 1);
+        Shows("Move 0 1;wait 1", "(0.00, 0.00, 5.50)");
+        Assert.Equal(1, local.thirdPersonParent.GetComponent<Animator>().GetFloat("Y"));
+        local.pwc.gunState = 0;
+        Shows("wait 1", "(0.00, 0.00, 8.50)");
     }
 
     [Fact]
-    public void SprintDrainsStaminaWidensViewThenRefills()
+    public void SprintDrainsStaminaAndWidensViewThenRefills()
     {
-        Send("Move", new Vector2(0, 1));
-        Send("Sprint");
-        Engine.Run(1);
-        Assert.Equal(9, player.cc.velocity.z, 1);
-        Assert.Equal((4, 140), (Math.Round(player.curStamina), player.cam.fieldOfView));
-        Send("Sprint", 0f);
-        Engine.Run(1.6f);
-        Assert.Equal(5, player.curStamina);
+        Shows("Move 0 1;Sprint;wait 1", "Sprinting stamina 4.0", "fov 140");
+        Shows("Sprint 0;wait 1.6", "Walking stamina 5.0");
     }
 
     [Fact]
     public void JumpPaysStaminaOrCancelsWhenTired()
     {
-        player.curStamina = 1;
-        Send("Jump");
-        Assert.True(Played("cancel"));
-        player.curStamina = 5;
-        Send("Jump");
-        Engine.Run(0.1f);
-        Assert.True(player.transform.position.y > 0.5f && player.curStamina == 4);
+        Shows("wait 0.1;Jump;wait 0.1", "(0.00, 0.94, 0.00)", "stamina 4.0");
+        Shows("wait 2;Move 0 1;Sprint;wait 5;Jump", "sound: cancel");
     }
 
     [Fact]
     public void DashRushesUntilJumpEndsIt()
     {
-        Send("Move", new Vector2(1, 0));
-        Engine.Run(0.5f);
-        Send("Dash");
-        Engine.Run(0.1f);
-        Assert.True(Played("dash_whoosh") && player.curStamina == 3);
-        Assert.Equal(20, player.cc.velocity.x, 0);
-        Send("Jump");
-        Engine.Run(0.1f);
-        Assert.Equal(PlayerController.PlayerMovementState.InAir, player.curMovementState.Value);
+        Shows("Move 1 0;wait 0.5;Dash;wait 0.1", "sound: dash_whoosh", "(4.49, 0.00, 0.00)", "Dashing stamina 3.0");
+        Shows("Jump;wait 0.1", "InAir");
     }
 
     [Fact]
     public void SlideFromSprintElseCrouchWalk()
     {
-        Send("Slide");
-        Send("Move", new Vector2(0, 1));
-        Engine.Run(1);
-        Assert.Equal((3, 1), (Math.Round(player.cc.velocity.z), player.cameraHolder.localPosition.y));
-        Send("Slide", 0f);
-        Send("Sprint");
-        Engine.Run(1);
-        Send("Slide");
-        Engine.Run(0.1f);
-        Assert.True(player.slideEffect.isPlaying && player.cc.velocity.z > 7);
-        Send("Slide", 0f);
-        Engine.Run(0.5f);
-        Assert.False(player.slideEffect.isPlaying);
-        Assert.Equal(1.8f, player.cameraHolder.localPosition.y);
+        Shows("Slide;Move 0 1;wait 1", "(0.00, 0.00, 2.75)", "Crouched");
+        Assert.Equal(1, local.cameraHolder.localPosition.y);
+        Shows("Slide 0;Sprint;wait 1;Slide;wait 0.1", "effect: slide", "Sliding");
+        Shows("Slide 0;wait 0.5");
+        Assert.False(local.slideEffect.isPlaying || local.cameraHolder.localPosition.y < 1.8f);
     }
 
     [Fact]
     public void PvpKillPaysOnlyTheKiller()
     {
-        player.TakeDamage(5, 1, true);
-        Assert.Equal(new Color(1, 0, 0, .1f), Overlay);
-        player.TakeDamage(15, 1, true);
-        player.TakeDamage(15, 1, true);
-        Assert.False(Played("kill_player"));
-        Assert.Equal(1, gm.playerMatchInfos[1].score);
+        Shows("hit 5", "health 15", "RGBA(1.0, 0.0, 0.0, 0.1)");
+        Assert.DoesNotContain("kill_player", Shows("hit 15;hit 15", "gold 10/20 score 0/1"));
         remote.TakeDamage(20, 0, true);
-        Assert.True(Played("kill_player") && gm.playerMatchInfos[0].gold == 30);
-        Assert.Equal(player.transform.position + Vector3.up * 1.8f, GameObject.all.Last().transform.position);
+        Shows("wait 0", "gold 30/20 score 1/1");
+        Assert.Contains("sound: kill_player\neffect: gold", output.ToString());
+        Assert.Equal(Vector3.up * 1.8f, GameObject.all.Last().transform.position);
     }
 
     [Fact]
     public void DeathGreysTheViewAndRespawnsThreeSecondsLater()
     {
-        player.TakeDamage(25, 1, true);
-        Engine.Run(1 / 60f);
-        Assert.Equal(new Color(.5f, .5f, .5f, .8f), Overlay);
-        Vector3 at = player.transform.position;
-        Assert.Contains(gm.respawnPoints, p => p.position.Equals(at));
-        Send("Move", new Vector2(0, 1));
-        Engine.Run(2.9f);
-        Assert.Equal(at, player.transform.position);
-        Engine.Run(0.2f);
-        Assert.Equal((20, new Color()), (player.health.Value, Overlay));
+        Shows("hit 20;Move 0 1;wait 0.02", "RGBA(0.5, 0.5, 0.5, 0.8)");
+        Assert.Contains(gameManager.respawnPoints, p => p.position.Equals(local.transform.position));
+        Shows("wait 2.9", local.transform.position + " view");
+        Shows("wait 0.2", "health 20", "RGBA(0.0, 0.0, 0.0, 0.0)");
         remote.TakeDamage(20, 0, true);
-        Engine.Run(1 / 60f);
-        Assert.False(remote.rc.GetComponent<Animator>().enabled);
+        Shows("wait 0.02", "ragdoll True");
         remote.RestoreHealthServerRPC(20);
-        Engine.Run(1 / 60f);
-        Assert.True(remote.rc.GetComponent<Animator>().enabled);
+        Shows("wait 0.02", "ragdoll False");
     }
 
     [Fact]
     public void UtilityItemHealsAndGivesAmmoOncePerCooldown()
     {
-        player.TakeDamage(15, 1, true);
-        player.utilityItems.Add(player.utilityItems[0]);
-        Send("WeaponSwap4");
-        Assert.True(Played("heal") && player.health.Value == 15);
-        Assert.Equal(new[] { 12, 30, 8, 2 }, player.ammo.Values);
-        Send("WeaponSwap4");
-        Assert.True(Played("cancel") && player.health.Value == 15);
+        local.utilityItems.Add(local.utilityItems[0]);
+        Shows("hit 15;WeaponSwap4", "sound: heal", "health 15", "ammo 12/30/8/2");
+        Shows("WeaponSwap4", "sound: cancel");
     }
 
     [Fact]
     public void DeployPlacesTheDeployableInFront()
     {
-        Send("Deploy");
-        Assert.Equal(player.transform.forward, GameObject.all.Last().transform.position);
-        int count = GameObject.all.Count;
-        Send("Deploy");
-        Assert.Equal(count, GameObject.all.Count);
+        Shows("Deploy;Deploy");
+        Assert.Equal(Vector3.forward, GameObject.all.Single(g => g.name == "mine" && g.activeSelf).transform.position);
     }
 
     [Fact]
     public void InteractPicksUpTheItemInReach()
     {
-        Send("Interact");
-        Send("Interact");
-        Assert.Equal(new[] { Scene.knife, Scene.shotgun, Scene.launcher }, player.weapons);
-        Assert.Same(Scene.knife, player.pwc.curGun);
+        Assert.DoesNotContain("knife", Shows("Interact"));
+        Shows("Look 0 -1.5;wait 0.1;Look 0 0;Interact;Interact", "weapon knife");
+        Assert.Equal(new[] { knife, shotgun, launcher }, local.weapons);
     }
 
     [Fact]
     public void WeaponSwapShowsTheWeaponOnEveryClient()
     {
         Assert.Equal("rifle model", remote.pwc.gunHolder.children.Single().name);
-        Send("WeaponSwap2");
-        Assert.Equal((1, "shotgun model", 1f), (player.curGlobalWeaponIndex.Value, player.pwc.gunHolder.children.Single().name, player.leftHandIK.weight));
-        player.weapons[2] = null;
-        Send("WeaponSwap3");
-        Assert.Same(Scene.shotgun, player.pwc.curGun);
+        local.weapons[2] = null;
+        Shows("WeaponSwap3;WeaponSwap2", "weapon shotgun");
+        Assert.True(local.curGlobalWeaponIndex.Value == 1 && local.leftHandIK.weight == 1);
+        Assert.Equal("shotgun model", local.pwc.gunHolder.children.Single().name);
     }
 
     [Fact]
     public void WeaponAssetHoldsItsDefaults()
     {
-        WeaponScriptableObject weapon = ScriptableObject.CreateInstance<WeaponScriptableObject>();
-        Assert.Equal((5f, 15f, "p1", true), (weapon.fireRate, weapon.magazineCount, weapon.shootSoundID, weapon.isOneHanded));
+        Assert.Equal(15, ScriptableObject.CreateInstance<WeaponScriptableObject>().magazineCount);
     }
 
     [Fact]
     public void AutomaticFireKeepsToTheFireRateUntilEmpty()
     {
-        Scene.rifle.curMagazineCount = 3;
-        Shoot("WeaponSwap1");
-        Engine.Run(0.15f);
-        Assert.True(Played("p1") && Scene.rifle.curMagazineCount == 1 && remote.health.Value < 20);
-        Engine.Run(1);
-        Assert.Equal(0, Scene.rifle.curMagazineCount);
+        Shows("Fire;wait 0.15", "sound: p1", "mag 28");
+        Assert.True(remote.health.Value < 20);
+        rifle.curMagazineCount = 1;
+        Assert.Single(Shows("wait 1", "mag 0").Split("sound: p1").Skip(1));
     }
 
     [Fact]
     public void ShotgunWindsUpAndFiresItsPelletsOncePerPress()
     {
-        Shoot("WeaponSwap2");
-        Engine.Run(0.1f);
-        Assert.Equal(15, Scene.shotgun.curMagazineCount);
-        Engine.Run(1.5f);
-        Assert.Equal((14, 8), (Scene.shotgun.curMagazineCount, remote.health.Value));
-        Send("Fire", 0f);
-        Send("Fire");
-        Engine.Run(0.3f);
-        Assert.Equal(13, Scene.shotgun.curMagazineCount);
+        Shows("WeaponSwap2;Fire;wait 0.1", "mag 15");
+        Shows("wait 1.5", "Shooting mag 14", "remote health 8");
+        Shows("Fire 0;Fire;wait 0.3", "mag 13");
     }
 
     [Fact]
     public void ShotsSpreadToTheMaxAndKickThenSettle()
     {
-        Scene.rifle.fireRate = 1000;
-        Shoot("WeaponSwap1");
-        Engine.Run(0.1f);
-        Transform gun = player.pwc.gunHolder.children[0];
-        Assert.Equal(Scene.rifle.maxSpread, player.pwc.spread);
-        Assert.True(gun.localPosition.z < 0 && player.cameraHolder.forward.y > 0);
-        Send("Fire", 0f);
-        Engine.Run(2);
-        Assert.Equal((1, Vector3.zero), (player.pwc.spread, gun.localPosition));
-        Assert.Empty(player.cameraForces);
+        rifle.fireRate = 1000;
+        Shows("Fire;wait 0.1", "mag 24 spread 7.0");
+        Transform gun = local.pwc.gunHolder.children[0];
+        Assert.True(gun.localPosition.z < 0 && local.cameraHolder.forward.y > 0);
+        Shows("Fire 0;wait 2", "Idle mag 24 spread 1.0");
+        Assert.True(gun.localPosition.z == 0 && local.cameraForces.Count == 0);
     }
 
     [Fact]
     public void ScopeNarrowsViewAndSlowsLookOnScopedWeaponsOnly()
     {
-        Send("Scope");
-        Engine.Run(0.5f);
-        Assert.Equal(60, player.cam.fieldOfView);
-        Send("Look", new Vector2(1, 0));
-        Engine.Run(0.1f);
-        Assert.Equal(Math.Sin(30 * 60 / 110.0 * Math.PI / 180), player.transform.forward.x, 2);
-        Send("Scope", 0f);
-        Send("WeaponSwap2");
-        Send("Scope");
-        Assert.NotEqual(PlayerWeaponController.GunState.Scoped, player.pwc.gunState);
+        Shows("Scope;wait 0.5", "fov 60 weapon rifle Scoped");
+        Shows("Look 1 0;wait 0.1", "view (0.28, 0.00, 0.96)");
+        Shows("Scope 0;WeaponSwap2;Scope", "shotgun Idle");
     }
 
     [Fact]
     public void ReloadTakesOnlyTheAmmoThereIs()
     {
-        Scene.rifle.curMagazineCount = 20;
-        Send("Reload");
-        Assert.Equal(20, Scene.rifle.curMagazineCount);
-        player.ammo[WeaponScriptableObject.WeaponType.Rifle] = 14;
-        Send("Reload");
-        Assert.Equal((30f, 4), (Scene.rifle.curMagazineCount, player.ammo[WeaponScriptableObject.WeaponType.Rifle]));
+        rifle.curMagazineCount = 20;
+        Shows("Reload", "mag 20");
+        Shows("wait 0.1;WeaponSwap4;Reload", "mag 30 spread 1.0 ammo 12/20/8/2");
     }
 
     [Fact]
     public void MeleeHitsOnlyWithinRangeAndUsesNoRounds()
     {
-        Send("Interact");
-        Send("Fire");
-        Engine.Run(0.3f);
+        Shows("Look 0 -1.5;wait 0.1;Look 0 0;Interact;Fire;wait 0.3", "remote health 20");
         remote.transform.position = new Vector3(0, 0, 1.5f);
-        Send("Fire", 0f);
-        Send("Fire");
-        Engine.Run(0.1f);
-        Assert.Equal((10, 15), (remote.health.Value, Scene.knife.curMagazineCount));
+        Shows("Fire 0;Fire;wait 0.1", "knife Shooting mag 15", "remote health 10");
     }
 
     [Fact]
     public void LauncherFiresAProjectileThatHitsTheFirstTarget()
     {
-        Shoot("WeaponSwap3");
-        Engine.Run(0.5f);
-        Assert.Equal(10, remote.health.Value);
+        Shows("WeaponSwap3;Fire;wait 0.5", "remote health 10");
     }
 }

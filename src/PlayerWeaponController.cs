@@ -62,8 +62,7 @@ public class PlayerWeaponController : NetworkBehaviour
     }
     void OnScope(InputValue value)
     {
-        if (curGun.canScope)
-            gunState = value.isPressed ? GunState.Scoped : GunState.Idle;
+        gunState = value.isPressed && curGun.canScope ? GunState.Scoped : GunState.Idle;
     }
     void OnReload()
     {

@@ -18,6 +18,7 @@ public class GameManager : NetworkBehaviour
     //indexed by client id
     public List<PlayerController> players = new List<PlayerController>();
     public List<PlayerMatchInfo> playerMatchInfos = new List<PlayerMatchInfo>();
+    public PlayerController localPlayer => players[(int)NetworkManager.Singleton.LocalClientId];
 
     void Awake()
     {
@@ -88,7 +89,6 @@ public class GameManager : NetworkBehaviour
     }
     public void RespawnPlayer()
     {
-        PlayerController player = players[(int)NetworkManager.Singleton.LocalClientId];
-        player.RestoreHealthServerRPC(player.maxHealth - player.health.Value);
+        localPlayer.RestoreHealthServerRPC(localPlayer.maxHealth - localPlayer.health.Value);
     }
 }

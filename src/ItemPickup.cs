@@ -1,5 +1,4 @@
 using UnityEngine;
-using Unity.Netcode;
 
 public class ItemPickup : MonoBehaviour, IInteractable
 {
@@ -7,7 +6,7 @@ public class ItemPickup : MonoBehaviour, IInteractable
 
     public void OnInteract()
     {
-        PlayerController player = GameManager.instance.players[(int)NetworkManager.Singleton.LocalClientId];
+        PlayerController player = GameManager.instance.localPlayer;
 
         if (item is WeaponScriptableObject weapon)
         {

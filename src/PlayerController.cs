@@ -221,7 +221,7 @@ public class PlayerController : NetworkBehaviour, IHealth
             slideEffect.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
             slideSoundEffect.Pause();
         }
-        SlideParent.transform.rotation = quaternion.LookRotation(slideVelocity.normalized, Vector3.up);
+        SlideParent.transform.rotation = quaternion.LookRotationSafe(slideVelocity.normalized, Vector3.up);
 
 
         if (oldStamina > curStamina)
@@ -653,6 +653,6 @@ public class PlayerController : NetworkBehaviour, IHealth
         yield return new WaitForSeconds(0.05f);
         GameManager.instance.uiManager.SetDeathOverlay(new Color(1, 0, 0, .5f));
         yield return new WaitForSeconds(0.05f);
-        GameManager.instance.uiManager.SetDeathOverlay(new Color(.5f, .5f, .5f, 0f));
+        GameManager.instance.uiManager.SetDeathOverlay(new Color(.5f, .5f, .5f, isDead ? .8f : 0f));
     }
 }

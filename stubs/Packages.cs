@@ -41,7 +41,7 @@ namespace Unity.Mathematics
     public struct quaternion
     {
         public Quaternion value;
-        public static quaternion LookRotation(float3 forward, float3 up) => new quaternion { value = Quaternion.LookRotation(forward.value, up.value) };
+        public static quaternion LookRotationSafe(float3 forward, float3 up) => new quaternion { value = Quaternion.LookRotation(forward.value, up.value) };
         public static implicit operator Quaternion(quaternion q) => q.value;
     }
 }

@@ -94,9 +94,9 @@ public class PlayerTests
     [Fact]
     public void DeathGreysTheViewAndRespawnsThreeSecondsLater()
     {
-        Shows("hit 20;Move 0 1;wait 0.02", "RGBA(0.5, 0.5, 0.5, 0.8)");
+        Shows("hit 20;Move 0 1;wait 0.2", "RGBA(0.5, 0.5, 0.5, 0.8)");
         Assert.Contains(gameManager.respawnPoints, p => p.position.Equals(local.transform.position));
-        Shows("wait 2.9", local.transform.position + " view");
+        Shows("wait 2.7", local.transform.position + " view");
         Shows("wait 0.2", "health 20", "RGBA(0.0, 0.0, 0.0, 0.0)");
         remote.TakeDamage(20, 0, true);
         Shows("wait 0.02", "ragdoll True");

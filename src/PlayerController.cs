@@ -300,7 +300,7 @@ public class PlayerController : NetworkBehaviour, IHealth
 
         //higher slow modifier
         float speedModifier = 1;
-        if ((int)pwc.gunState == 0 || pwc.gunState == PlayerWeaponController.GunState.Scoped)
+        if (pwc.gunState == PlayerWeaponController.GunState.Shooting || pwc.gunState == PlayerWeaponController.GunState.Scoped)
         {
             speedModifier *= .5f;
         }

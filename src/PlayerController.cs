@@ -625,8 +625,7 @@ public class PlayerController : NetworkBehaviour, IHealth
             Vector3 right = transform.right;
 
             //get vector for movement direction
-            Vector3 dir = forward * moveInput.y + right * moveInput.x;
-            dashDirection = dir;
+            dashDirection = forward * moveInput.y + right * moveInput.x;
 
             //end dash after duration
             Invoke("EndDash", dashDuration);
